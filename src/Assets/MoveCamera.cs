@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class MoveCamera : MonoBehaviour
+{
+    public Transform cameraPosition;
+    private void Update()
+    {
+        transform.position = cameraPosition.position;
+    }
+
+}
