@@ -154,11 +154,10 @@ public class GameTests
         Assert.Contains("audio: SwitchOff", Run("click"));
         Assert.False(Active("LightSwitchLamp"));
         Assert.Contains("audio: FaultyLightBuzz", Run("move 8 0 -2", "aim FaultyLightSwitch", "click"));
-        var states = Enumerable.Range(0, 20).Select(_ => { Run("wait 0.1"); return Active("FaultyLightSwitchLamp"); }).ToArray();
-        Assert.Contains(true, states);
-        Assert.Contains(false, states);
+        bool[] Lamp() => Enumerable.Range(0, 20).Select(_ => { Run("wait 0.1"); return Active("FaultyLightSwitchLamp"); }).ToArray();
+        Assert.Equal(new[] { false, true }, Lamp().Distinct().OrderBy(on => on));
         Run("click");
-        Assert.DoesNotContain(true, Enumerable.Range(0, 10).Select(_ => { Run("wait 0.1"); return Active("FaultyLightSwitchLamp"); }));
+        Assert.DoesNotContain(true, Lamp());
     }
 
     [Fact]
