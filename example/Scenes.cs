@@ -86,8 +86,7 @@ public static partial class Host
         if (doorID == 0)
         {
             door.transform.localEulerAngles = new Vector3(0, 180, 0);
-            Add<InvertedDoorController>(door, fields);
-            door.GetComponent<InvertedDoorController>().closeRot = 180;
+            Add<InvertedDoorController>(door, fields).closeRot = 180;
         }
         else Add<DoorController>(door, fields).doorID = doorID;
         return door;
