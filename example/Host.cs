@@ -76,6 +76,7 @@ public static partial class Host
     static string Text(object value) => value switch
     {
         UnityEngine.Object o => o == null ? "null" : o.name,
+        LayerMask m => string.Join("|", LayerMask.names.Where((layer, i) => (m & 1 << i) != 0)),
         Array a => "[" + string.Join(", ", a.Cast<object>().Select(Text)) + "]",
         null => "null",
         _ => value.ToString()
