@@ -170,6 +170,8 @@ public class GameTests
         Assert.True(enemy.transform.position.z > 22);
         Assert.Contains("audio: EnemyFound", Run("move 20 0 36", "wait 1"));
         Assert.Equal(State.Chasing, enemy.state);
+        Run("move 12 0 31");
+        Assert.Equal(State.Searching, enemy.state); // in range and ahead, but behind the Wall
         Run("move 0 0 0");
         Assert.Equal(State.Searching, enemy.state);
         Assert.Equal(new Vector3(20, 0, 36), agent.destination);

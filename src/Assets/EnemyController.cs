@@ -100,6 +100,10 @@ public class EnemyController : MonoBehaviour
                 lastKnownPlayerPosition = player.position;
                 searchTime = 0;
             }
+            else if (state == State.Chasing)
+            {
+                state = State.Searching;
+            }
         }
         else if (state == State.Chasing)
         {
