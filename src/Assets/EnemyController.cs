@@ -14,7 +14,7 @@ public class EnemyController : MonoBehaviour
     public State state;
     private State previousState;
 
-    private NavMeshAgent _nv;
+    private NavMeshAgent navMeshAgent;
 
     [SerializeField] private float range;
     [SerializeField] private Transform player;
@@ -48,7 +48,7 @@ public class EnemyController : MonoBehaviour
 
     private void Start()
     {
-        _nv = GetComponent<NavMeshAgent>();
+        navMeshAgent = GetComponent<NavMeshAgent>();
         AudioSource[] audioSources = GetComponents<AudioSource>();
         gameManager = GameObject.Find("GameManager");
         pauseMenu = gameManager.GetComponent<PauseMenu>();
@@ -72,7 +72,7 @@ public class EnemyController : MonoBehaviour
         if (patrolPoints.Length > 0)
         {
             currentPatrolPointIndex = 0;
-            _nv.SetDestination(patrolPoints[currentPatrolPointIndex].position);
+            navMeshAgent.SetDestination(patrolPoints[currentPatrolPointIndex].position);
         }
 
         state = State.Patrolling;
@@ -91,7 +91,7 @@ public class EnemyController : MonoBehaviour
         Vector3 directionToPlayer = player.position - transform.position;
         float distanceToPlayer = Vector3.Distance(transform.position, player.position);
         float angle = Vector3.Angle(transform.forward, directionToPlayer);
-        Vector3 raycastOrigin = transform.position + new Vector3(0, _nv.height / 2, 0);
+        Vector3 raycastOrigin = transform.position + new Vector3(0, navMeshAgent.height / 2, 0);
         if (angle < 90 && distanceToPlayer < range)
         {
             if (Physics.Raycast(raycastOrigin, directionToPlayer, out RaycastHit hit, range, raycastLayerMask) && hit.transform == player)
@@ -117,9 +117,9 @@ public class EnemyController : MonoBehaviour
             {
                 state = State.Patrolling;
                 searchTime = 0;
-                _nv.autoBraking = false;
+                navMeshAgent.autoBraking = false;
                 currentPatrolPointIndex = (currentPatrolPointIndex + 1) % patrolPoints.Length;
-                _nv.SetDestination(patrolPoints[currentPatrolPointIndex].position);
+                navMeshAgent.SetDestination(patrolPoints[currentPatrolPointIndex].position);
             }
         }
 
@@ -153,41 +153,41 @@ public class EnemyController : MonoBehaviour
 
     private void Patrol()
     {
-        if (!_nv.pathPending && _nv.remainingDistance < 0.5f)
+        if (!navMeshAgent.pathPending && navMeshAgent.remainingDistance < 0.5f)
         {
-            _nv.autoBraking = false;
+            navMeshAgent.autoBraking = false;
             currentPatrolPointIndex = (currentPatrolPointIndex + 1) % patrolPoints.Length;
-            _nv.SetDestination(patrolPoints[currentPatrolPointIndex].position);
+            navMeshAgent.SetDestination(patrolPoints[currentPatrolPointIndex].position);
         }
     }
 
     private void Chase()
     {
-        _nv.SetDestination(player.position);
-        _nv.isStopped = false;
-        _nv.autoBraking = true;
+        navMeshAgent.SetDestination(player.position);
+        navMeshAgent.isStopped = false;
+        navMeshAgent.autoBraking = true;
     }
 
     private void Search()
     {
-        if (!isMovingToRandomPosition && _nv.destination != lastKnownPlayerPosition && _nv.remainingDistance > 0.5f)
+        if (!isMovingToRandomPosition && navMeshAgent.destination != lastKnownPlayerPosition && navMeshAgent.remainingDistance > 0.5f)
         {
-            _nv.SetDestination(lastKnownPlayerPosition);
+            navMeshAgent.SetDestination(lastKnownPlayerPosition);
         }
-        else if (_nv.remainingDistance <= 0.5f)
+        else if (navMeshAgent.remainingDistance <= 0.5f)
         {
             for (int i = 0; i < 10; i++)
             {
             Vector3 randomPosition = Random.insideUnitSphere * searchRadius + transform.position;
             if (NavMesh.SamplePosition(randomPosition, out NavMeshHit hit, searchRadius, NavMesh.AllAreas))
                 {
-                    _nv.SetDestination(hit.position);
+                    navMeshAgent.SetDestination(hit.position);
                     isMovingToRandomPosition = true;
                     break;
                 }
             }
         }
-        else if (isMovingToRandomPosition && _nv.remainingDistance <= 0.5f)
+        else if (isMovingToRandomPosition && navMeshAgent.remainingDistance <= 0.5f)
         {
             isMovingToRandomPosition = false;
         }
