@@ -107,13 +107,15 @@ public class GameTests
     }
 
     [Fact]
-    public void InvertedDoorTurnsTheOtherWay()
+    public void InvertedDoorTurnsTheOtherWayAndClosesByItself()
     {
         Play("Game", "move -8 0 2", "aim InvertedDoor", "click", "wait 1");
         var door = Get<InvertedDoorController>("InvertedDoor");
         Assert.True(door.open);
         Assert.InRange(door.transform.localEulerAngles.y, 91, 179);
         Run("click");
+        Assert.False(door.open);
+        Run("click", "wait 5.1");
         Assert.False(door.open);
     }
 

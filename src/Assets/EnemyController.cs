@@ -211,7 +211,7 @@ public class EnemyController : MonoBehaviour
 
                 if (invertedDoorController != null)
                 {
-                    invertedDoorController.OpenDoorForEnemy2();
+                    invertedDoorController.OpenDoorForEnemy();
                     lastDoorOpenTime = Time.time;
                 }
             }

@@ -34,9 +34,9 @@ public class InvertedDoorController : MonoBehaviour
         if (Vector3.Distance(transform.position, player.position) < detectionRange){
             if (Input.GetMouseButtonDown(0) && Physics.Raycast(playerCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit) && hit.collider.gameObject == gameObject){
                 if(!open){
-                    OpenDoor2();
+                    OpenDoor();
                 }else if(open == true){
-                    CloseDoor2();
+                    CloseDoor();
                 }
             }
         }
@@ -58,30 +58,30 @@ public class InvertedDoorController : MonoBehaviour
         }
     }
 
-    public void OpenDoor2() {
+    public void OpenDoor() {
         InventoryManager inventoryManager = GameObject.Find("InventoryCanvas").GetComponent<InventoryManager>();
         if(!gameObject.CompareTag("LockedDoor") || inventoryManager.HasKey(requiredKeyID)){
             if (!open) {
                 open = true;
                 audioSource.PlayOneShot(doorOpenSound);
-                CancelInvoke("CloseDoor2");
-                Invoke("CloseDoor2", closeDelay);
+                CancelInvoke("CloseDoor");
+                Invoke("CloseDoor", closeDelay);
             }
         }
     }
 
-    public void OpenDoorForEnemy2() {
+    public void OpenDoorForEnemy() {
     if (gameObject.CompareTag("LockedDoor") || gameObject.CompareTag("Door")) {
             if (!open) {
                 open = true;
                 audioSource.PlayOneShot(doorOpenSound);
-                CancelInvoke("CloseDoor2");
-                Invoke("CloseDoor2", closeDelay);
+                CancelInvoke("CloseDoor");
+                Invoke("CloseDoor", closeDelay);
             }
         }
     }
 
-    public void CloseDoor2() {
+    public void CloseDoor() {
         if (open){
             audioSource.PlayOneShot(doorCloseSound);
             open = false;
