@@ -148,7 +148,7 @@ public class EnemyController : MonoBehaviour
 
         previousState = state;
 
-        DoorController();
+        OpenDoorAhead();
     }
 
     private void Patrol()
@@ -193,7 +193,7 @@ public class EnemyController : MonoBehaviour
         }
     }
 
-    void DoorController()
+    void OpenDoorAhead()
     {
     if (Physics.Raycast(transform.position, transform.forward, out RaycastHit hit, 1f))
     {
