@@ -115,7 +115,9 @@ public class GameTests
         Assert.InRange(door.transform.localEulerAngles.y, 91, 179);
         Run("click");
         Assert.False(door.open);
-        Run("click", "wait 5.1");
+        Run("click");
+        Assert.True(door.open);
+        Run("wait 5.1");
         Assert.False(door.open);
     }
 
